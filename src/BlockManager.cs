@@ -389,7 +389,7 @@ public class BlockManager : MonoBehaviour {
                     Vector3 pos = block.gameObject.transform.position;
                     pos.z = 0.0f;
                     float distance = Vector3.Distance(startPos, pos);
-                    block.OnZWaveEffect(-6.0f * Mathf.Clamp(1.0f - (distance / 300.0f), 0.0f, 1.0f), 10, distance / 1800.0f);
+                    block.OnZWaveEffect(-6.0f * Mathf.Clamp(1.0f - (distance / 300.0f), 0.0f, 1.0f), 10, distance / 1800.0f, 2.0f);
                 }
             }
         }
