@@ -296,6 +296,9 @@ public class JobTests {
 		Assert.Null(g.Shown("UI/Menu/OptionsPopup/Close"));
 		g.Play();
 		Assert.StartsWith("Pattern02_", g.Tiles[0].cubeRenderer.sprite.name);
+		g.Do("press Pause", "press MainMenu", "wait 1", "press Options", "press Pattern3", "press Close");
+		g.Play();
+		Assert.Matches("^Pattern0[0-2]_", g.Tiles[0].cubeRenderer.sprite.name);
 	}
 
 	[Fact]

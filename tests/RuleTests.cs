@@ -77,6 +77,18 @@ public class RuleTests {
 	}
 
 	[Fact]
+	public void ShuffleDealsFourteenKindsOnNormalAndUpToTwentyOnHard() {
+		new Game();
+		var board = Board();
+		board.Load(Global.Theme.Theme2, Resources.LoadAll("Blocks/Theme2")[1]);
+		board.Shuffle(true);
+		Assert.Equal(14, board.GetActiveBlocks().Select(b => b.Index).Distinct().Count());
+		board.mapData.difficulty = Global.MapDifficulty.Hard;
+		board.Shuffle(true);
+		Assert.Equal(18, board.GetActiveBlocks().Select(b => b.Index).Distinct().Count());
+	}
+
+	[Fact]
 	public void ResultStarsFollowTheShareOfTimeLeft() {
 		var g = new Game();
 		g.Play();
