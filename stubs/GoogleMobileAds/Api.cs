@@ -27,15 +27,7 @@ namespace GoogleMobileAds.Api {
 	}
 
 	public class AdSize {
-		public readonly int width;
-		public readonly int height;
-
-		public AdSize(int width, int height) {
-			this.width = width;
-			this.height = height;
-		}
-
-		public static readonly AdSize Banner = new AdSize(320, 50);
+		public static readonly AdSize Banner = new AdSize();
 	}
 
 	public class AdFailedToLoadEventArgs : EventArgs {

@@ -99,10 +99,8 @@ namespace UnityEngine {
 
 	public class ParticleSystem : Component {
 		public float startRotation;
-		public bool isPlaying { get; private set; }
 
 		public void Play() {
-			isPlaying = true;
 		}
 	}
 

@@ -223,7 +223,7 @@ namespace UnityEngine {
 		public static float timeScale = 1f;
 		internal static double scaledTime;
 		static double realTime;
-		public static int frameCount;
+		internal static int frameCount;
 
 		public static float deltaTime {
 			get { return Step * timeScale; }

@@ -18,9 +18,6 @@ namespace UnityEngine {
 			Engine.objects.Add(this);
 		}
 
-		public GameObject() : this("New Game Object") {
-		}
-
 		public Transform transform {
 			get { return ownTransform; }
 		}

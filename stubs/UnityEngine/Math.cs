@@ -19,13 +19,8 @@ namespace UnityEngine {
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a) { return a * d; }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-
-		public override string ToString() {
-			return string.Format("({0:F1}, {1:F1})", x, y);
-		}
 	}
 
 	public struct Vector3 {
@@ -37,9 +32,6 @@ namespace UnityEngine {
 			this.x = x;
 			this.y = y;
 			this.z = z;
-		}
-
-		public Vector3(float x, float y) : this(x, y, 0f) {
 		}
 
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
@@ -67,9 +59,7 @@ namespace UnityEngine {
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 
 		public override string ToString() {
@@ -134,10 +124,6 @@ namespace UnityEngine {
 		public static Color white { get { return new Color(1f, 1f, 1f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f); } }
 		public static Color red { get { return new Color(1f, 0f, 0f); } }
-
-		public override string ToString() {
-			return string.Format("RGBA({0:F2}, {1:F2}, {2:F2}, {3:F2})", r, g, b, a);
-		}
 	}
 
 	public static class Mathf {

@@ -42,10 +42,6 @@ namespace UnityEngine {
 			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 		}
 
-		public override string ToString() {
-			return name;
-		}
-
 		/// <summary>
 		/// Clones a GameObject with its hierarchy, or the GameObject of a component (returning the
 		/// clone's component). Components are created anew, then their serialized fields are copied,
