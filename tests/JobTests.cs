@@ -385,6 +385,7 @@ public class JobTests {
 		}
 		finally {
 			Directory.SetCurrentDirectory(previous);
+			Directory.Delete(folder, true);
 		}
 	}
 

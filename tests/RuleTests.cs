@@ -60,7 +60,7 @@ public class RuleTests {
 	}
 
 	[Fact]
-	public void LoadReadsAThemeMapAndTurnsOneFixedCellIntoATileOnlyForAnOddCount() {
+	public void Job20_LoadReadsAThemeMapAndTurnsOneFixedCellIntoATileOnlyForAnOddCount() {
 		new Game();
 		var odd = Board();
 		odd.Load(Global.Theme.Theme2, Resources.LoadAll("Blocks/Theme2")[0]);
