@@ -95,11 +95,10 @@ public static class GameScene {
 		return sprite;
 	}
 
-	static UITweener Tween(Component target) {
+	static void Tween(Component target) {
 		var tween = target.gameObject.AddComponent<TweenScale>();
 		tween.duration = 0.5f;
 		tween.enabled = false;
-		return tween;
 	}
 
 	/// <summary>

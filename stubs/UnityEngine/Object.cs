@@ -51,7 +51,7 @@ namespace UnityEngine {
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject clone = CloneTree(source, map);
-			foreach(var pair in map.ToList()) {
+			foreach(var pair in map) {
 				if(pair.Key is Component && !(pair.Key is Transform)) {
 					CopyFields(pair.Key, pair.Value, typeof(Component), map);
 				}
