@@ -26,6 +26,8 @@ public class AdmobManager : MonoBehaviour {
 	}
 	void OnDestroy() {
 		instance = null;
+		if (banner != null) banner.Destroy();
+		if (interstitialAd != null) interstitialAd.Destroy();
 	}
 	// Use this for initialization
 	void Start () 
@@ -122,8 +124,9 @@ public class AdmobManager : MonoBehaviour {
 			.AddTestDevice("TEST_DEVICE_ID_4")
 			.Build();
 		
-		// Each reload builds a new InterstitialAd with the same handlers; the field always holds
-		// the newest one.
+		// Each reload destroys the old InterstitialAd and builds a new one with the same handlers;
+		// the field always holds the newest one.
+		interstitialAd.Destroy();
 		interstitialAd = new InterstitialAd("YOUR_INTERSTITIAL_AD_UNIT_ID");
 		// register for ad events
 		interstitialAd.AdLoaded += AdLoaded;

@@ -968,7 +968,7 @@ public class BlockManager : MonoBehaviour {
             }
         }
 
-        FindPair(new PairIndex(block0.h, block0.v, block0.Index), block0.h < block1.v, block0.h < block1.h, false);
+        FindPair(new PairIndex(block0.h, block0.v, block0.Index), block0.v < block1.v, block0.h < block1.h, false);
 
         return false;
     }

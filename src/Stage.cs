@@ -302,6 +302,9 @@ public class Stage : MonoBehaviour {
 
 		NumHint = Global.GetNumHint(mapData.difficulty);
 		NumShuffle = Global.GetNumShuffle(mapData.difficulty);
+		// The setters turn the buttons on; they stay off until the intro ends.
+		hintButton.isEnabled = false;
+		shuffleButton.isEnabled = false;
 
 		timerProgressbarSprite.fillAmount = 0f;
 		timerLabel.text = "00:00";
@@ -643,7 +646,7 @@ public class Stage : MonoBehaviour {
 		StartCoroutine("_UpdateCAM");
 
 		// With no removable pair left, shuffles for free without using a shuffle charge.
-		if((0 <= blockManagerGame.GetNumActiveBlocks()) && (blockManagerGame.GetNumRemovableBlocks() <= 0)) {
+		if((0 < blockManagerGame.GetNumActiveBlocks()) && (blockManagerGame.GetNumRemovableBlocks() <= 0)) {
 			StartCoroutine(_ShuffleMap());
 		}
 

@@ -14,6 +14,7 @@ public class UIItem : MonoBehaviour {
 	public OnSelectDegete selectCallback;
 	public OnClickDegete  clickCallback;
 	protected bool bLock = false;
+	private Vector3 shakeOffset = Vector3.zero;
 
 	public bool Select
 	{
@@ -75,7 +76,8 @@ public class UIItem : MonoBehaviour {
 	private IEnumerator _ClickDisableItem(){
 		SfxManager.Instance.PlaySE (SfxSeType.MissSelection);
 
-		Vector3 localPos = transform.localPosition;
+		// A shake stopped midway leaves its offset behind; taking it off finds the same home.
+		Vector3 localPos = transform.localPosition - shakeOffset;
 		Vector3 newPos = Vector3.zero;
 
 		float curTime = 0;
@@ -83,6 +85,7 @@ public class UIItem : MonoBehaviour {
 		while(curTime < endTime){
 			// Ten half waves in 0.15 s, swinging up to 10 units sideways.
 			newPos.x = Mathf.Sin(Mathf.PI * 10f * curTime/ endTime) * 10f;
+			shakeOffset = newPos;
 			transform.localPosition = localPos + newPos;
 
 			curTime += Time.smoothDeltaTime;
@@ -92,6 +95,7 @@ public class UIItem : MonoBehaviour {
 
 		// Puts back the exact starting position, since the loop stops at some point in the middle
 		// of the wave.
+		shakeOffset = Vector3.zero;
 		transform.localPosition = localPos;
 	}
 }

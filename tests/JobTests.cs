@@ -26,11 +26,15 @@ public class JobTests {
 	public void Job02_ThemeListLocksShakesOpensAndGlows() {
 		var g = new Game();
 		var locked = MainMenu.Instance.themeItems[1];
+		float home = locked.transform.localPosition.x;
 		g.Do("press Theme1");
-		Assert.NotEqual(0f, locked.transform.localPosition.x);
+		Assert.NotEqual(home, locked.transform.localPosition.x);
 		Assert.True(Game.SE(SfxSeType.MissSelection).isPlaying);
 		Assert.False(Game.SE(SfxSeType.ButtonClick).isPlaying);
 		Assert.Equal(0, MainMenu.Instance.selectedThemeIndex);
+		// A tap in the middle of the shake shakes again about the same home.
+		g.Do("wait 0.05", "press Theme1", "wait 1");
+		Assert.Equal(home, locked.transform.localPosition.x);
 
 		locked.SetIndex(16);
 		locked.UpdateInfo();

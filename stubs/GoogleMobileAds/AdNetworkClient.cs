@@ -47,6 +47,7 @@ namespace GoogleMobileAds.Common {
 		}
 
 		public void DestroyBannerView() {
+			loaded = false;
 		}
 
 		public bool IsLoaded() {
@@ -63,6 +64,7 @@ namespace GoogleMobileAds.Common {
 		}
 
 		public void DestroyInterstitial() {
+			loaded = false;
 		}
 	}
 }

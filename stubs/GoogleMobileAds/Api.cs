@@ -48,6 +48,10 @@ namespace GoogleMobileAds.Api {
 		public void Show() {
 			client.ShowBannerView();
 		}
+
+		public void Destroy() {
+			client.DestroyBannerView();
+		}
 	}
 
 	/// <summary>
@@ -78,6 +82,10 @@ namespace GoogleMobileAds.Api {
 
 		public void Show() {
 			client.ShowInterstitial();
+		}
+
+		public void Destroy() {
+			client.DestroyInterstitial();
 		}
 
 		void IAdListener.FireAdLoaded() {
