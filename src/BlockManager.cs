@@ -633,7 +633,7 @@ public class BlockManager : MonoBehaviour {
         int value = mapArray[curV, curH];
         int depth = 0;
 
-        if (value == -1)
+        if (value == Block.InvalidIndex)
         {
             return;
         }
@@ -734,7 +734,7 @@ public class BlockManager : MonoBehaviour {
 
     public bool FindPairHori(int startH, int endH, int v, int value, int depth, PairIndex ignorePair, ref List<PairIndex> foundPairList, ref List<PairIndex> parentPairs, bool bFindAll)
     {
-        if(2 < depth)
+        if(MaxTraceDepth < depth)
         {
             return false;
         }
@@ -744,11 +744,11 @@ public class BlockManager : MonoBehaviour {
         bool bPlus = startH < endH;
         while(bPlus? startH <= endH : endH <= startH)
         {
-            if(mapArray[v, startH] == -1) //비어있음
+            if(mapArray[v, startH] == Block.InvalidIndex) //비어있음
             {
                 if (!bFindAll)
                 {
-                    pathList.Add(new PairIndex(startH, v, -1));
+                    pathList.Add(new PairIndex(startH, v, Block.InvalidIndex));
                 }
 
                 bool bFound = false;
@@ -781,7 +781,7 @@ public class BlockManager : MonoBehaviour {
             {
                 if (ignorePair.h != startH || ignorePair.v != v)
                 {
-                    if (mapArray[v, startH] != -2)
+                    if (mapArray[v, startH] != Block.FixedIndex)
                     {
                         if (!bFindAll && parentPairs != null)
                         {
@@ -792,7 +792,7 @@ public class BlockManager : MonoBehaviour {
 
                         if (bFindAll)
                         {
-                            mapArray[v, startH] = -1;
+                            mapArray[v, startH] = Block.InvalidIndex;
                         }
 
                         return true;
@@ -814,7 +814,7 @@ public class BlockManager : MonoBehaviour {
 
     public bool FindPairVert(int h, int startV, int endV, int value, int depth, PairIndex ignorePair, ref List<PairIndex> foundPairList, ref List<PairIndex> parentPairs, bool bFindAll)
     {
-        if (2 < depth)
+        if (MaxTraceDepth < depth)
         {
             return false;
         }
@@ -824,11 +824,11 @@ public class BlockManager : MonoBehaviour {
         bool bPlus = startV < endV;
         while (bPlus ? startV <= endV : endV <= startV)
         {
-            if (mapArray[startV, h] == -1)
+            if (mapArray[startV, h] == Block.InvalidIndex)
             {
                 if (!bFindAll)
                 {
-                    pathList.Add(new PairIndex(h, startV, -1));
+                    pathList.Add(new PairIndex(h, startV, Block.InvalidIndex));
                 }
 
                 bool bFound = false;
@@ -861,7 +861,7 @@ public class BlockManager : MonoBehaviour {
             {
                 if (ignorePair.h != h || ignorePair.v != startV)
                 {
-                    if (mapArray[startV, h] != -2)
+                    if (mapArray[startV, h] != Block.FixedIndex)
                     {
                         if (!bFindAll && parentPairs != null)
                         {
@@ -872,7 +872,7 @@ public class BlockManager : MonoBehaviour {
 
                         if (bFindAll)
                         {
-                            mapArray[startV, h] = -1;
+                            mapArray[startV, h] = Block.InvalidIndex;
                         }
 
                         return true;
@@ -907,11 +907,11 @@ public class BlockManager : MonoBehaviour {
                 Block block = blockList[v, h];
                 if (block.IsEmpty)
                 {
-                    mapArray[v, h] = -1;
+                    mapArray[v, h] = Block.InvalidIndex;
                 }
                 else if (block.IsFixed)
                 {
-                    mapArray[v, h] = -2;
+                    mapArray[v, h] = Block.FixedIndex;
                 }
                 else
                 {
@@ -951,11 +951,11 @@ public class BlockManager : MonoBehaviour {
                 Block block = blockList[v, h];
                 if (block.IsEmpty)
                 {
-                    mapArray[v, h] = -1;
+                    mapArray[v, h] = Block.InvalidIndex;
                 }
                 else if (block.IsFixed)
                 {
-                    mapArray[v, h] = -2;
+                    mapArray[v, h] = Block.FixedIndex;
                 }
                 else if ((block0.h == h && block0.v == v) || (block1.h == h && block1.v == v))
                 {
@@ -984,11 +984,11 @@ public class BlockManager : MonoBehaviour {
                 Block block = blockList[v, h];
                 if (block.IsEmpty)
                 {
-                    mapArray[v, h] = -1;
+                    mapArray[v, h] = Block.InvalidIndex;
                 }
                 else if (block.IsFixed)
                 {
-                    mapArray[v, h] = -2;
+                    mapArray[v, h] = Block.FixedIndex;
                 }
                 else
                 {
@@ -1005,7 +1005,7 @@ public class BlockManager : MonoBehaviour {
             for (int h = 0; h < MapHCount; h++)
             {
                 int value = mapArray[v, h];
-                if (mapArray[v, h] == -1 || mapArray[v, h] == -2)
+                if (mapArray[v, h] == Block.InvalidIndex || mapArray[v, h] == Block.FixedIndex)
                 {
                     continue;
                 }
@@ -1049,11 +1049,11 @@ public class BlockManager : MonoBehaviour {
                 Block block = blockList[v, h];
                 if (block.IsEmpty)
                 {
-                    mapArray[v, h] = -1;
+                    mapArray[v, h] = Block.InvalidIndex;
                 }
                 else if (block.IsFixed)
                 {
-                    mapArray[v, h] = -2;
+                    mapArray[v, h] = Block.FixedIndex;
                 }
                 else
                 {
@@ -1068,7 +1068,7 @@ public class BlockManager : MonoBehaviour {
             for (int h = 0; h < MapHCount; h++)
             {
                 int value = mapArray[v, h];
-                if (mapArray[v, h] == -1)
+                if (mapArray[v, h] == Block.InvalidIndex)
                 {
                     continue;
                 }
