@@ -374,14 +374,14 @@ public class Block : MonoBehaviour
             yield return null;
         }
 
-        var pos = (float)startPos;
-        var velocity = (float)initGravity;
+        var pos = startPos;
+        var velocity = initGravity;
 
         while (true) {
             velocity += dropGravity * Time.smoothDeltaTime;
             pos += velocity * Time.smoothDeltaTime;
 
-            if (pos <= (float)bouncePos) {
+            if (pos <= bouncePos) {
                 // On reaching bouncePos the position is mirrored and the velocity is reversed and
                 // damped by bounceness.
                 pos = -pos;
