@@ -433,9 +433,9 @@ public class Stage : MonoBehaviour {
 	/// plays.
 	/// </summary>
 	public void CheatPairBlocks() {
-		var tmp = blockManagerGame.GetHintBlocks();
-		if(tmp != null) {
-			blockManagerGame.OnMatchPairCallback(blockManagerGame.GetBlock(tmp[0]), blockManagerGame.GetBlock(tmp[1]),
+		var pairList = blockManagerGame.GetHintBlocks();
+		if(pairList != null) {
+			blockManagerGame.OnMatchPairCallback(blockManagerGame.GetBlock(pairList[0]), blockManagerGame.GetBlock(pairList[1]),
 				null, Vector3.zero, (Vector3 pos0, Vector3 pos1) => {
 				blockManagerGame.SetExplosion(pos0, 20f, 200f);
 				blockManagerGame.SetExplosion(pos1, 20f, 200f);
@@ -658,14 +658,14 @@ public class Stage : MonoBehaviour {
 	}
 
 	IEnumerator _ShowMenus() {
-		float time0 = 0f;
-		float time1 = 1f;
+		float curTime = 0f;
+		float endTime = 1f;
 
-		while(time0 < time1) {
-			float f = Mathf.Sin(Mathf.PI * 0.5f * time0 / time1);
+		while(curTime < endTime) {
+			float f = Mathf.Sin(Mathf.PI * 0.5f * curTime / endTime);
 			// Slides the top bar down from 250 units to 0 over one second.
 			uiTopAnchor.topAnchor.absolute = (int)(250 * (1f - f));
-			time0 += Time.smoothDeltaTime;
+			curTime += Time.smoothDeltaTime;
 			yield return null;
 		}
 		uiTopAnchor.topAnchor.absolute = 0;

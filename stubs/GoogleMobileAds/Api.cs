@@ -1,5 +1,5 @@
 // Stand-in for the ad SDK (GoogleMobileAds.Api): the views and requests that AdmobManager uses,
-// working through the first commit's GoogleMobileAds.Common client interfaces.
+// working through the game's GoogleMobileAds.Common client interfaces.
 using System;
 using System.Collections.Generic;
 using GoogleMobileAds.Common;
