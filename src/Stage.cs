@@ -541,7 +541,7 @@ public class Stage : MonoBehaviour {
 
 			count++;
 			// After 3 failed rounds of 5 shuffles the round ends as a loss.
-			if((count >= 3)) {
+			if(count >= 3) {
 				UpdateInfo();
 				ShowGameOverPopup(false);
 				yield break;
